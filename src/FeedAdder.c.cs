@@ -1,0 +1,138 @@
+using System;
+using System.ComponentModel;
+using System.Net;
+using System.IO;
+using System.Text;
+using System.Web;
+using Microsoft.Feeds.Interop;
+using System.Windows.Forms;
+
+namespace WizzRSS
+{
+    /// <summary>
+    /// Fetches a feed in the background to read its title, then creates the feed under that name in
+    /// the UI-thread completion handler.
+    /// </summary>
+    class FeedAdder
+    {
+        string feedURL;
+        IFeedFolder folder;
+        ToolStripButton busyButton;
+
+        public void AddFeed(string URL, IFeedFolder folder, ToolStripButton busybutton)
+        {
+            feedURL = URL;
+            this.folder = folder;
+            busyButton = busybutton;
+
+            BackgroundWorker bw = new BackgroundWorker();
+            bw.DoWork += new DoWorkEventHandler(GetFeed);
+            bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(GotFeed);
+
+            bw.RunWorkerAsync(URL);
+        }
+
+        private void GetFeed(object sender, DoWorkEventArgs e)
+        {
+            WebRequest request = WebRequest.Create(e.Argument.ToString());
+
+            IWebProxy iwp = WebRequest.GetSystemWebProxy();
+
+            if (!(iwp == null))
+            {
+                iwp.Credentials = CredentialCache.DefaultCredentials;
+                request.Proxy = iwp; 
+            }
+
+            request.Timeout = 15000;
+
+            try
+            {
+                WebResponse response = request.GetResponse();
+                Stream stream = response.GetResponseStream();
+
+                byte[] read = new byte[1024];
+
+                // Only the first read, of up to 1024 bytes decoded as ASCII, is inspected. The
+                // title must appear within it.
+                int bytesRead = stream.Read(read, 0, read.Length);
+
+                string titleData = Encoding.ASCII.GetString(read, 0, bytesRead);
+
+                if (!titleData.StartsWith("<?xml"))
+                {
+                    // These sentinel strings must match the ones GotFeed compares against.
+                    e.Result = "Not XML";
+                }
+                else
+                {
+                    int itemIndex = titleData.IndexOf("<title");
+
+                    if (itemIndex != -1)
+                    {
+                        // 6 is the length of "<title", so attributes are skipped up to the closing
+                        // ">". For example, `<title type="text">News</title>` yields "News".
+                        titleData = titleData.Substring(itemIndex + 6);
+
+                        itemIndex = titleData.IndexOf(">");
+
+                        titleData = titleData.Substring(itemIndex + 1);
+
+                        itemIndex = titleData.IndexOf("</title>");
+
+                        // If "</title>" lies beyond the buffer, IndexOf gives -1, Substring
+                        // throws, and Result stays null.
+                        titleData = titleData.Substring(0, itemIndex);
+
+                        e.Result = titleData;
+                    }
+                    else
+                    {
+                        e.Result = "Title not found";
+                    }
+                }
+                stream.Close();
+                response.Close();
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        private void GotFeed(object sender, RunWorkerCompletedEventArgs e)
+        {
+            busyButton.Enabled = false;
+
+            // A null Result means any exception in GetFeed.
+            if (e.Result == null)
+            {
+                MessageBox.Show("An error occurred while trying to read the " + feedURL + " feed", "Error Reading Feed", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            else if (e.Result.Equals("Not XML"))
+            {
+                MessageBox.Show("The feed you are trying add doesn't contain valid XML", "Invalid XML", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            else if (e.Result.Equals("Title not found"))
+            {
+                MessageBox.Show("The feed you are trying add doesn't contain a title", "No feed title", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            else
+            {
+                string title = HttpUtility.HtmlDecode(e.Result.ToString());
+
+                string newtitle = title;
+
+                int counter = 1;
+
+                // Suffixes count from the base title, e.g. "News", then "News1", "News2".
+                while (folder.ExistsFeed(newtitle))
+                {
+                    newtitle = title + counter.ToString();
+                    counter++;
+                }
+
+                folder.CreateFeed(newtitle, feedURL);
+            }
+        }
+    }
+}
