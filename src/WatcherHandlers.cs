@@ -72,7 +72,8 @@ namespace WizzRSS
         {
             TreeNode parentNode = (TreeNode)e.Result;
 
-            if (parentNode != null)
+            // The handlers run side by side, so a folder's contents may be added with it already.
+            if (parentNode != null && !parentNode.Nodes.ContainsKey(path.Substring(path.LastIndexOf("\\") + 1)))
             {
                 TreeNode newNode;
                 
@@ -105,6 +106,17 @@ namespace WizzRSS
                 }
                 newNode.NodeFont = nodefont;
 
+                if (folder)
+                {
+                    // What was made in the folder before its node was here is in the store already.
+                    callBack.BuildTreeContent(newNode, (IFeedFolder)newNode.Tag, 0);
+                    callBack.setFolderText(newNode);
+                }
+                else
+                {
+                    callBack.setNodeText(newNode);
+                    callBack.setFolderText(parentNode);
+                }
             }
         }
     }
@@ -267,6 +279,101 @@ namespace WizzRSS
             }
 
             return retnode;
+        }
+    }
+
+    /// <summary>
+    /// Removes the node of a deleted feed or folder and refreshes its folders' unread totals.
+    /// </summary>
+    class DeleteWatcherHandler
+    {
+        private WizzRSS callBack;
+        private bool folder;
+        private string path;
+
+        public DeleteWatcherHandler(string path, WizzRSS callback, bool folder)
+        {
+            this.path = path;
+            callBack = callback;
+            this.folder = folder;
+
+            BackgroundWorker worker = new BackgroundWorker();
+            worker.DoWork += new DoWorkEventHandler(this.HandleEvent);
+            worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.HandledEvent);
+            worker.RunWorkerAsync();
+        }
+
+        private void HandleEvent(object sender, DoWorkEventArgs e)
+        {
+            e.Result = FindNode(callBack, path, folder);
+        }
+
+        private void HandledEvent(object sender, RunWorkerCompletedEventArgs e)
+        {
+            TreeNode node = (TreeNode)e.Result;
+
+            if (node != null && node.Parent != null)
+            {
+                TreeNode parent = node.Parent;
+                node.Remove();
+                callBack.setFolderText(parent);
+            }
+        }
+
+        /// <summary>
+        /// Finds the feed (or folder) node whose path, rebuilt from the node names, is the store
+        /// path; null when the tree has none.
+        /// </summary>
+        internal static TreeNode FindNode(WizzRSS callBack, string path, bool folder)
+        {
+            string nodename = path.Substring(path.LastIndexOf("\\") + 1);
+
+            foreach (TreeNode n in callBack.FeedTree.Nodes.Find(nodename, true))
+            {
+                if ((n.ImageIndex == 0) == folder && callBack.getNodePath(n) == path)
+                {
+                    return n;
+                }
+            }
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// Refreshes a feed node's unread count and the totals of the folders above it.
+    /// </summary>
+    class CountChangeWatcherHandler
+    {
+        private WizzRSS callBack;
+        private bool folder;
+        private string path;
+
+        public CountChangeWatcherHandler(string path, WizzRSS callback, bool folder)
+        {
+            this.path = path;
+            callBack = callback;
+            this.folder = folder;
+
+            BackgroundWorker worker = new BackgroundWorker();
+            worker.DoWork += new DoWorkEventHandler(this.HandleEvent);
+            worker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.HandledEvent);
+            worker.RunWorkerAsync();
+        }
+
+        private void HandleEvent(object sender, DoWorkEventArgs e)
+        {
+            e.Result = DeleteWatcherHandler.FindNode(callBack, path, folder);
+        }
+
+        private void HandledEvent(object sender, RunWorkerCompletedEventArgs e)
+        {
+            TreeNode node = (TreeNode)e.Result;
+
+            if (node != null)
+            {
+                callBack.setNodeText(node);
+                callBack.setFolderText(node.Parent);
+            }
         }
     }
 }

@@ -528,7 +528,7 @@ namespace WizzRSS
         /// "BBC" gives "Wizz RSS\News\BBC". This only matches the store path because the root
         /// node's Name is the store folder name.
         /// </summary>
-        private string getNodePath(TreeNode node)
+        internal string getNodePath(TreeNode node)
         {
             string ret = "";
             ret = node.Name;
@@ -564,6 +564,27 @@ namespace WizzRSS
             }
         }
         #endregion
+
+        /// <summary>
+        /// Follows the store's events for the root folder and everything below it.
+        /// </summary>
+        private void attachWatchers()
+        {
+            watcher = (IFeedFolderEvents_Event)rootFolder.GetWatcher(FEEDS_EVENTS_SCOPE.FES_ALL, FEEDS_EVENTS_MASK.FEM_FOLDEREVENTS | FEEDS_EVENTS_MASK.FEM_FEEDEVENTS);
+            watcher.FolderAdded += watcher_FolderAdded;
+            watcher.FolderDeleted += watcher_FolderDeleted;
+            watcher.FolderRenamed += watcher_FolderRenamed;
+            watcher.FolderMovedFrom += watcher_FolderMovedFrom;
+            watcher.FolderMovedTo += watcher_FolderMovedTo;
+            watcher.FeedAdded += watcher_FeedAdded;
+            watcher.FeedDeleted += watcher_FeedDeleted;
+            watcher.FeedRenamed += watcher_FeedRenamed;
+            watcher.FeedUrlChanged += watcher_FeedUrlChanged;
+            watcher.FeedMovedFrom += watcher_FeedMovedFrom;
+            watcher.FeedMovedTo += watcher_FeedMovedTo;
+            watcher.FeedItemCountChanged += watcher_FeedItemCountChanged;
+            watchersAttached = true;
+        }
 
         /// <summary>
         /// On first run there is no "Wizz RSS" folder, so one is created under the store root and
