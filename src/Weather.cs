@@ -1,0 +1,3 @@
+using System; using System.Collections; using System.Windows.Forms; using Microsoft.Feeds.Interop;
+// placeholder, to be written
+namespace WizzRSS { class Weather : Form { } }
