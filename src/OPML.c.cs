@@ -272,9 +272,9 @@ namespace WizzRSS
                         {
                             // The target folder is reused if one of that name exists, so importing
                             // the same file again adds into the same folder.
-                            if (WizzRSS.feedsManager.ExistsFolder(importName))
+                            if (rootFolder.ExistsSubfolder(importName))
                             {
-                                folder = (IFeedFolder)WizzRSS.feedsManager.GetFolder(importName);
+                                folder = (IFeedFolder)rootFolder.GetSubfolder(importName);
                             }
                             else
                             {

@@ -1,0 +1,231 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace WizzRSS.Tests
+{
+    /// <summary>
+    /// Runs each test on a UI thread of its own in a fresh current folder, with the site stand-in
+    /// as the web proxy, and drives the program's windows and dialogs.
+    /// </summary>
+    static class Ui
+    {
+        public static readonly string Root = FindRoot();
+        public static string Folder;
+
+        static Ui()
+        {
+            TcpListener l = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            Process site = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(Root, "stubs", "site", "server.py") + "\" " + port) { UseShellExecute = false });
+            AppDomain.CurrentDomain.ProcessExit += delegate { site.Kill(); };
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+            WaitFor(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch (SocketException) { return false; } });
+        }
+
+        static string FindRoot()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "stubs")))
+            {
+                dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+            }
+            return dir;
+        }
+
+        public static void Run(Action body)
+        {
+            Folder = Path.Combine(Path.GetTempPath(), "wizz-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Folder);
+            Environment.CurrentDirectory = Folder;
+            Exception error = null;
+            Thread t = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                try
+                {
+                    body();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
+                {
+                    f.Dispose();
+                }
+            });
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+            t.Join();
+            if (error != null)
+            {
+                ExceptionDispatchInfo.Capture(error).Throw();
+            }
+        }
+
+        /// <summary>
+        /// Writes a store holding "Wizz RSS" with the given content, so the window starts past the
+        /// first-run question.
+        /// </summary>
+        public static void Store(string content = "")
+        {
+            File.WriteAllText("FeedStore.xml", "<folder><folder name=\"Wizz RSS\">" + content + "</folder></folder>");
+        }
+
+        public static string Feed(string name, string url, int items = 0, int read = 0)
+        {
+            string s = "<feed name=\"" + name + "\" url=\"" + url + "\">";
+            for (int i = 0; i < items; i++)
+            {
+                s += "<item id=\"" + url + i + "\" title=\"Item " + i + "\" link=\"" + url + "/" + i + "\" pubDate=\"2026-12-0" + (i + 1) + "T10:00:00Z\" read=\"" + (i < read ? "true" : "false") + "\" />";
+            }
+            return s + "</feed>";
+        }
+
+        public static WizzRSS Open()
+        {
+            WizzRSS w = new WizzRSS();
+            w.Show();
+            WaitFor(() => w.FeedTree.Nodes.Count > 0);
+            return w;
+        }
+
+        /// <summary>
+        /// Closes the window as the user does. The store stand-in is no COM object, so
+        /// ReleaseComObject throws at the end of FormClosed, after the settings are written.
+        /// </summary>
+        public static void Close(WizzRSS w)
+        {
+            try
+            {
+                w.Close();
+            }
+            catch (ArgumentException)
+            {
+            }
+        }
+
+        public static void WaitFor(Func<bool> done, int ms = 15000)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(sw.ElapsedMilliseconds < ms, "timed out");
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        public static void Pump(int ms = 300)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (sw.ElapsedMilliseconds < ms)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        /// <summary>
+        /// Runs answer on the next modal window (a dialog or a MessageBox) that opens while act runs,
+        /// and hands back that window's text.
+        /// </summary>
+        public static string Answer(Action act, Action<Form> answer)
+        {
+            Form[] before = Application.OpenForms.Cast<Form>().ToArray();
+            string seen = null;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => !before.Contains(x) && x.Visible);
+                if (f != null && seen == null)
+                {
+                    timer.Stop();
+                    seen = f.Text + "|" + string.Join("|", All<Label>(f).Select(x => x.Text));
+                    answer(f);
+                }
+            };
+            timer.Start();
+            act();
+            timer.Stop();
+            return seen;
+        }
+
+        /// <summary>
+        /// Answers the next MessageBox with the button of that text and hands back its text.
+        /// </summary>
+        public static string Reply(Action act, string button = "OK")
+        {
+            return Answer(act, f => Press(f, button));
+        }
+
+        public static void Press(Control form, string text)
+        {
+            All<Button>(form).First(b => b.Text.Replace("&", "") == text).PerformClick();
+        }
+
+        public static System.Collections.Generic.IEnumerable<T> All<T>(Control root) where T : Control
+        {
+            foreach (Control c in root.Controls)
+            {
+                if (c is T t)
+                {
+                    yield return t;
+                }
+                foreach (T x in All<T>(c))
+                {
+                    yield return x;
+                }
+            }
+        }
+
+        public static T Get<T>(object o, string name)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null)
+                {
+                    return (T)f.GetValue(o);
+                }
+            }
+            throw new MissingFieldException(name);
+        }
+
+        public static object Call(object o, string name, params object[] args)
+        {
+            return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
+        }
+
+        public static void Click(object o, string item)
+        {
+            Get<ToolStripItem>(o, item).PerformClick();
+        }
+
+        public static TreeNode Node(WizzRSS w, string path)
+        {
+            TreeNode n = null;
+            WaitFor(() => (n = Find(w.FeedTree.Nodes, path)) != null);
+            return n;
+        }
+
+        static TreeNode Find(TreeNodeCollection nodes, string path)
+        {
+            string[] names = path.Split('\\');
+            TreeNode n = nodes.Cast<TreeNode>().FirstOrDefault(x => x.Name == names[0]);
+            return n == null || names.Length == 1 ? n : Find(n.Nodes, path.Substring(names[0].Length + 1));
+        }
+    }
+}
