@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -44,15 +45,38 @@ namespace WizzRSS.Tests
             return dir;
         }
 
+        /// <summary>
+        /// Mono's WindowsFormsSynchronizationContext posts to the first UI thread only, so every
+        /// test runs on one thread that lives as long as the test run.
+        /// </summary>
+        static readonly BlockingCollection<Action> work = StartThread();
+
+        static BlockingCollection<Action> StartThread()
+        {
+            BlockingCollection<Action> queue = new BlockingCollection<Action>();
+            Thread t = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                foreach (Action a in queue.GetConsumingEnumerable())
+                {
+                    a();
+                }
+            });
+            t.IsBackground = true;
+            t.SetApartmentState(ApartmentState.STA);
+            t.Start();
+            return queue;
+        }
+
         public static void Run(Action body)
         {
             Folder = Path.Combine(Path.GetTempPath(), "wizz-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
             Environment.CurrentDirectory = Folder;
             Exception error = null;
-            Thread t = new Thread(() =>
+            ManualResetEvent done = new ManualResetEvent(false);
+            work.Add(() =>
             {
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                 try
                 {
                     body();
@@ -65,10 +89,10 @@ namespace WizzRSS.Tests
                 {
                     f.Dispose();
                 }
+                Pump(100);
+                done.Set();
             });
-            t.SetApartmentState(ApartmentState.STA);
-            t.Start();
-            t.Join();
+            done.WaitOne();
             if (error != null)
             {
                 ExceptionDispatchInfo.Capture(error).Throw();
@@ -149,11 +173,11 @@ namespace WizzRSS.Tests
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += delegate
             {
-                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => !before.Contains(x) && x.Visible);
+                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => !before.Contains(x) && x.Visible && !(x is WizzRSS));
                 if (f != null && seen == null)
                 {
                     timer.Stop();
-                    seen = f.Text + "|" + string.Join("|", All<Label>(f).Select(x => x.Text));
+                    seen = f.Text + "|" + (f.GetType().Name == "MessageBoxForm" ? Get<string>(f, "msgbox_text") : "");
                     answer(f);
                 }
             };
