@@ -16,6 +16,7 @@ namespace custcontrols
         private ToolStripButton HomeButton;
         private WebBrowser webBrowser;
         private string homeURL;
+        private Uri address;
 
         public BrowserControl()
         {
@@ -48,6 +49,8 @@ namespace custcontrols
 
         public void GotoUrl(Uri url)
         {
+            // Kept as well, since WebBrowser.Url stays empty where there is no browser engine.
+            address = url;
             webBrowser.Navigate(url);
         }
 
