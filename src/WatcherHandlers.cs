@@ -109,7 +109,19 @@ namespace WizzRSS
                 if (folder)
                 {
                     // What was made in the folder before its node was here is in the store already.
-                    callBack.BuildTreeContent(newNode, (IFeedFolder)newNode.Tag, 0);
+                    // It is built apart, since other handlers may add to the node meanwhile.
+                    TreeNode built = new TreeNode();
+                    callBack.BuildTreeContent(built, (IFeedFolder)newNode.Tag, 0);
+                    TreeNode[] nodes = new TreeNode[built.Nodes.Count];
+                    built.Nodes.CopyTo(nodes, 0);
+                    foreach (TreeNode n in nodes)
+                    {
+                        if (!newNode.Nodes.ContainsKey(n.Name))
+                        {
+                            n.Remove();
+                            newNode.Nodes.Add(n);
+                        }
+                    }
                     callBack.setFolderText(newNode);
                 }
                 else

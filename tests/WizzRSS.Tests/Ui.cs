@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -32,7 +33,19 @@ namespace WizzRSS.Tests
             Process site = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(Root, "stubs", "site", "server.py") + "\" " + port) { UseShellExecute = false });
             AppDomain.CurrentDomain.ProcessExit += delegate { site.Kill(); };
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
-            WaitFor(() => { try { new TcpClient("127.0.0.1", port).Close(); return true; } catch (SocketException) { return false; } });
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    new TcpClient("127.0.0.1", port).Close();
+                    break;
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+            work = StartThread();
         }
 
         static string FindRoot()
@@ -49,7 +62,7 @@ namespace WizzRSS.Tests
         /// Mono's WindowsFormsSynchronizationContext posts to the first UI thread only, so every
         /// test runs on one thread that lives as long as the test run.
         /// </summary>
-        static readonly BlockingCollection<Action> work = StartThread();
+        static readonly BlockingCollection<Action> work;
 
         static BlockingCollection<Action> StartThread()
         {
@@ -57,6 +70,9 @@ namespace WizzRSS.Tests
             Thread t = new Thread(() =>
             {
                 SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                System.Windows.Forms.Timer watchdog = new System.Windows.Forms.Timer { Interval = 500 };
+                watchdog.Tick += Watch;
+                watchdog.Start();
                 foreach (Action a in queue.GetConsumingEnumerable())
                 {
                     a();
@@ -77,6 +93,7 @@ namespace WizzRSS.Tests
             ManualResetEvent done = new ManualResetEvent(false);
             work.Add(() =>
             {
+                unanswered = null;
                 try
                 {
                     body();
@@ -84,6 +101,10 @@ namespace WizzRSS.Tests
                 catch (Exception e)
                 {
                     error = e;
+                }
+                if (error == null && unanswered != null)
+                {
+                    error = new Exception("No answer to " + unanswered);
                 }
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToArray())
                 {
@@ -162,37 +183,78 @@ namespace WizzRSS.Tests
             }
         }
 
+        static readonly HashSet<Form> taken = new HashSet<Form>();
+        static readonly Dictionary<Form, Stopwatch> waiting = new Dictionary<Form, Stopwatch>();
+        static string unanswered;
+
         /// <summary>
-        /// Runs answer on the next modal window (a dialog or a MessageBox) that opens while act runs,
-        /// and hands back that window's text.
+        /// Closes a modal window that no test answers within five seconds, so that the test fails
+        /// instead of hanging.
         /// </summary>
-        public static string Answer(Action act, Action<Form> answer)
+        static void Watch(object sender, EventArgs e)
         {
-            Form[] before = Application.OpenForms.Cast<Form>().ToArray();
-            string seen = null;
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
-            timer.Tick += delegate
+            foreach (Form f in Application.OpenForms.Cast<Form>().Where(x => x.Visible && x.Modal && !taken.Contains(x)).ToArray())
             {
-                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => !before.Contains(x) && x.Visible && !(x is WizzRSS));
-                if (f != null && seen == null)
+                if (!waiting.ContainsKey(f))
                 {
-                    timer.Stop();
-                    seen = f.Text + "|" + (f.GetType().Name == "MessageBoxForm" ? Get<string>(f, "msgbox_text") : "");
-                    answer(f);
+                    waiting[f] = Stopwatch.StartNew();
                 }
-            };
-            timer.Start();
-            act();
-            timer.Stop();
-            return seen;
+                else if (waiting[f].ElapsedMilliseconds > 5000)
+                {
+                    unanswered = Describe(f);
+                    f.Close();
+                }
+            }
+        }
+
+        static string Describe(Form f)
+        {
+            return f.Text + "|" + (f.GetType().Name == "MessageBoxForm" ? Get<string>(f, "msgbox_text") : "");
         }
 
         /// <summary>
-        /// Answers the next MessageBox with the button of that text and hands back its text.
+        /// Runs act and answers each window (a dialog or a MessageBox) that opens meanwhile with the
+        /// next answer, any more with OK; hands back their "title|message" lines.
+        /// </summary>
+        public static string Answer(Action act, params Action<Form>[] answers)
+        {
+            return Answer(false, act, answers);
+        }
+
+        /// <summary>
+        /// Answers the MessageBoxes that open while act runs with the button of that text.
         /// </summary>
         public static string Reply(Action act, string button = "OK")
         {
-            return Answer(act, f => Press(f, button));
+            return Answer(true, act, f => Press(f, button));
+        }
+
+        static string Answer(bool box, Action act, params Action<Form>[] answers)
+        {
+            Form[] before = Application.OpenForms.Cast<Form>().ToArray();
+            List<string> seen = new List<string>();
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => !before.Contains(x) && x.Visible && !(x is WizzRSS)
+                    && !taken.Contains(x) && (!box || x.GetType().Name == "MessageBoxForm"));
+                if (f != null)
+                {
+                    taken.Add(f);
+                    seen.Add(Describe(f));
+                    (seen.Count <= answers.Length ? answers[seen.Count - 1] : g => Press(g, "OK"))(f);
+                }
+            };
+            timer.Start();
+            try
+            {
+                act();
+            }
+            finally
+            {
+                timer.Stop();
+            }
+            return seen.Count == 0 ? null : string.Join("\n", seen);
         }
 
         public static void Press(Control form, string text)
@@ -200,7 +262,7 @@ namespace WizzRSS.Tests
             All<Button>(form).First(b => b.Text.Replace("&", "") == text).PerformClick();
         }
 
-        public static System.Collections.Generic.IEnumerable<T> All<T>(Control root) where T : Control
+        public static IEnumerable<T> All<T>(Control root) where T : Control
         {
             foreach (Control c in root.Controls)
             {
