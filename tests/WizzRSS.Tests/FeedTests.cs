@@ -61,10 +61,11 @@ namespace WizzRSS.Tests
                 w.FeedTree.SelectedNode = news;
                 Ui.Call(w, "FeedTree_KeyUp", w.FeedTree, new KeyEventArgs(Keys.Return));
                 Assert.True(news.IsExpanded);
-                Open(w, "Wizz RSS\\News");
+                TreeNodeMouseClickEventArgs click = new TreeNodeMouseClickEventArgs(news, MouseButtons.Left, 1, 0, 0);
+                Ui.Call(w, "FeedTree_NodeMouseClick", w.FeedTree, click);
                 Assert.Equal(1, Ui.Get<TabControl>(w, "tabControl1").TabPages.Count);
                 WizzRSS.settings.readAllFeeds = true;
-                Open(w, "Wizz RSS\\News");
+                Ui.Call(w, "FeedTree_NodeMouseClick", w.FeedTree, click);
                 Assert.Equal(3, Ui.Get<TabControl>(w, "tabControl1").TabPages.Count);
             });
         }

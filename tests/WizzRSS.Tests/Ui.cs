@@ -33,6 +33,8 @@ namespace WizzRSS.Tests
             Process site = Process.Start(new ProcessStartInfo("python3", "\"" + Path.Combine(Root, "stubs", "site", "server.py") + "\" " + port) { UseShellExecute = false });
             AppDomain.CurrentDomain.ProcessExit += delegate { site.Kill(); };
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+            // Every host is reached through the one proxy here, so it gets the connections of many.
+            System.Net.ServicePointManager.DefaultConnectionLimit = 32;
             for (int i = 0; i < 100; i++)
             {
                 try
