@@ -47,7 +47,8 @@ namespace Crownwood.Magic.Controls
         {
             tabs.Dock = DockStyle.Fill;
             closeButton.Text = "x";
-            closeButton.Size = new Size(20, 20);
+            closeButton.Size = new Size(22, 21);
+            closeButton.Font = new Font(FontFamily.GenericSansSerif, 7F);
             closeButton.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             closeButton.Click += delegate { ClosePressed?.Invoke(this, EventArgs.Empty); };
             Controls.Add(closeButton);

@@ -42,12 +42,18 @@ namespace WizzRSS.Tests
         {
             Ui.Run(() =>
             {
-                Ui.Store();
+                Ui.Store(Ui.Feed("World", "http://news.example.org/x"));
                 WizzRSS w = Ui.Open();
                 TabControl tabs = Ui.Get<TabControl>(w, "tabControl1");
                 Ui.Click(w, "BlogMenuItem");
                 WebBrowser browser = Ui.Get<WebBrowser>(tabs.SelectedTab.Controls[0], "webBrowser");
-                Button close = Ui.All<Button>(tabs).Single();
+                TreeNode node = Ui.Node(w, "Wizz RSS\\World");
+                Ui.Call(w, "FeedTree_NodeMouseClick", w.FeedTree, new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, 0, 0));
+                Assert.True(WizzRSS.openFeeds.ContainsKey("http://news.example.org/x"));
+                Button close = tabs.Controls.OfType<Button>().Single();
+                close.PerformClick();
+                Assert.Empty(WizzRSS.openFeeds);
+                Assert.Equal("Blog", tabs.SelectedTab.Title);
                 close.PerformClick();
                 Assert.True(browser.IsDisposed);
                 Assert.Equal("Wizz RSS Home", tabs.TabPages[0].Title);
