@@ -101,12 +101,7 @@ namespace WizzRSS.Tests
                 LinkLabel[] links = Ui.All<LinkLabel>(found).ToArray();
                 TreeNode news = Ui.Node(w, "Wizz RSS\\News");
                 w.FeedTree.Nodes[0].Expand();
-                void Drop(LinkLabel l)
-                {
-                    Rectangle b = news.Bounds;
-                    Point p = w.FeedTree.PointToScreen(new Point(b.X + b.Width / 2, b.Y + b.Height / 2));
-                    Ui.Call(w, "FeedTree_DragDrop", w.FeedTree, new DragEventArgs(new DataObject(l), 0, p.X, p.Y, DragDropEffects.Move, DragDropEffects.Move));
-                }
+                void Drop(LinkLabel l) => Ui.Drop(w, news, new DataObject(l));
 
                 Drop(links[1]);
                 Ui.Node(w, "Wizz RSS\\News\\http://tech.example.net/atom.xml");

@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Feeds.Interop;
@@ -11,13 +10,6 @@ namespace WizzRSS.Tests
     /// </summary>
     public class JobTests
     {
-        static void Drop(WizzRSS w, TreeNode target, IDataObject data)
-        {
-            Rectangle b = target.Bounds;
-            Point p = w.FeedTree.PointToScreen(new Point(b.X + b.Width / 2, b.Y + b.Height / 2));
-            Ui.Call(w, "FeedTree_DragDrop", w.FeedTree, new DragEventArgs(data, 0, p.X, p.Y, DragDropEffects.All, DragDropEffects.Move));
-        }
-
         static IFeed Feed(string path)
         {
             return (IFeed)WizzRSS.feedsManager.GetFeed(path);
@@ -62,7 +54,6 @@ namespace WizzRSS.Tests
             Ui.Run(() =>
             {
                 Ui.Store(Ui.Feed("World", "http://news.example.org/world.rss"));
-                WizzRSS.settings = null;
                 WizzRSS w = Ui.Open();
                 w.FeedTree.SelectedNode = w.FeedTree.Nodes[0];
                 System.Func<string, string, System.Action<Form>> fill = (url, name) => f =>
@@ -169,9 +160,9 @@ namespace WizzRSS.Tests
                 TreeNode news = Ui.Node(w, "Wizz RSS\\News");
                 DataObject url = new DataObject("UniformResourceLocator", "http://news.example.org/sports.rss");
                 url.SetData("http://news.example.org/sports.rss");
-                Drop(w, news, url);
+                Ui.Drop(w, news, url);
                 Ui.Node(w, "Wizz RSS\\News\\Sports");
-                Drop(w, news, new DataObject(Ui.Node(w, "Wizz RSS\\World")));
+                Ui.Drop(w, news, new DataObject(Ui.Node(w, "Wizz RSS\\World")));
                 Ui.Node(w, "Wizz RSS\\News\\World");
                 Assert.Equal("http://news.example.org/x", Feed("Wizz RSS\\News\\World").Url);
             });

@@ -302,6 +302,16 @@ namespace WizzRSS.Tests
             Get<ToolStripItem>(o, item).PerformClick();
         }
 
+        /// <summary>
+        /// Drops data on the middle of a tree node, as a drag from elsewhere ends.
+        /// </summary>
+        public static void Drop(WizzRSS w, TreeNode target, IDataObject data)
+        {
+            System.Drawing.Rectangle b = target.Bounds;
+            System.Drawing.Point p = w.FeedTree.PointToScreen(new System.Drawing.Point(b.X + b.Width / 2, b.Y + b.Height / 2));
+            Call(w, "FeedTree_DragDrop", w.FeedTree, new DragEventArgs(data, 0, p.X, p.Y, DragDropEffects.All, DragDropEffects.Move));
+        }
+
         public static TreeNode Node(WizzRSS w, string path)
         {
             TreeNode n = null;
