@@ -60,8 +60,7 @@ namespace WizzRSS
             HighlightFiltered.Checked = s.highlightFiltered;
 
             SmtpHost.Text = s.smtpHost;
-            // NumericUpDown throws for a value outside its range, so clamp a bad stored port.
-            SmtpPort.Value = Math.Max(1, Math.Min(65535, s.smtpPort));
+            SmtpPort.Value = s.smtpPort;
             SmtpFromName.Text = s.smtpFromName;
             SmtpFromEmail.Text = s.smtpFromEmail;
             SmtpSig.Text = s.smtpSig;

@@ -38,7 +38,7 @@ namespace Crownwood.Magic.Controls
 
     public class TabControl : UserControl
     {
-        public enum HideTabsModes { ShowAlways, HideAlways }
+        public enum HideTabsModes { ShowAlways }
 
         readonly System.Windows.Forms.TabControl tabs = new System.Windows.Forms.TabControl();
         readonly Button closeButton = new Button();

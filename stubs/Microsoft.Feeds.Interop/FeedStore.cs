@@ -15,7 +15,7 @@ using System.Xml.Linq;
 
 namespace Microsoft.Feeds.Interop
 {
-    public enum FEEDS_EVENTS_SCOPE { FES_ALL = 0, FES_SELF_ONLY = 1, FES_SELF_AND_CHILDREN_ONLY = 2 }
+    public enum FEEDS_EVENTS_SCOPE { FES_ALL = 0, FES_SELF_ONLY = 1 }
     public enum FEEDS_EVENTS_MASK { FEM_FOLDEREVENTS = 1, FEM_FEEDEVENTS = 2 }
 
     public delegate void IFeedFolderEvents_FolderAddedEventHandler(string Path);
