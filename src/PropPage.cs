@@ -87,6 +87,11 @@ namespace WizzRSS
                 MessageBox.Show("Please supply a name.", "No Name Supplied", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
+            if (type == 1 && !UrlText.Text.ToLower().StartsWith("http"))
+            {
+                MessageBox.Show("The feed URL must include the protocol. e.g. http://.", "Invalid URL", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return;
+            }
 
             try
             {

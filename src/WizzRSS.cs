@@ -970,13 +970,12 @@ namespace WizzRSS
                             {
                                 IFeed f = (IFeed)tn.Tag;
 
-                                // Same URL-keyed duplicate check as openFeed. This path leaves "&"
-                                // in the title undoubled.
+                                // Same URL-keyed duplicate check as openFeed.
                                 if (!openFeeds.ContainsKey(f.Url))
                                 {
                                     TabPage t = new TabPage();
                                     openFeeds.Add(f.Url, t);
-                                    t.Title = tn.Name;
+                                    t.Title = tn.Name.Replace("&", "&&");
                                     t.Tag = f.Url;
                                     FaviconGetter fav = new FaviconGetter();
                                     fav.GetFavicon(f.Url, tn, t);

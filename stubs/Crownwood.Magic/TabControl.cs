@@ -10,6 +10,7 @@ namespace Crownwood.Magic.Controls
     public class TabPage : System.Windows.Forms.TabPage
     {
         bool selected;
+        Icon icon;
 
         public string Title
         {
@@ -17,7 +18,22 @@ namespace Crownwood.Magic.Controls
             set { Text = value; }
         }
 
-        public Icon Icon { get; set; }
+        /// <summary>
+        /// Shown in the page's tab header, through the tab control's image list.
+        /// </summary>
+        public Icon Icon
+        {
+            get { return icon; }
+            set
+            {
+                icon = value;
+                if (value != null && Parent is System.Windows.Forms.TabControl tabs)
+                {
+                    tabs.ImageList.Images.Add(value);
+                    ImageIndex = tabs.ImageList.Images.Count - 1;
+                }
+            }
+        }
 
         /// <summary>
         /// True selects the page; set before the page is added, it is selected when added.
@@ -46,6 +62,7 @@ namespace Crownwood.Magic.Controls
         public TabControl()
         {
             tabs.Dock = DockStyle.Fill;
+            tabs.ImageList = new ImageList { ColorDepth = ColorDepth.Depth32Bit };
             closeButton.Text = "x";
             closeButton.Size = new Size(22, 21);
             closeButton.Font = new Font(FontFamily.GenericSansSerif, 7F);
@@ -109,6 +126,7 @@ namespace Crownwood.Magic.Controls
             {
                 bool select = page.Selected;
                 tabs.TabPages.Add(page);
+                page.Icon = page.Icon;
                 if (select)
                 {
                     tabs.SelectedTab = page;
@@ -126,11 +144,24 @@ namespace Crownwood.Magic.Controls
             public void Remove(TabPage page)
             {
                 tabs.TabPages.Remove(page);
+                ShowSelected();
             }
 
             public void RemoveAt(int index)
             {
                 tabs.TabPages.RemoveAt(index);
+                ShowSelected();
+            }
+
+            /// <summary>
+            /// Mono's TabControl keeps the selected index when a page goes, but does not show the
+            /// page that moves into it; selecting the index again shows it.
+            /// </summary>
+            void ShowSelected()
+            {
+                int selected = tabs.SelectedIndex;
+                tabs.SelectedIndex = -1;
+                tabs.SelectedIndex = selected;
             }
         }
     }

@@ -56,12 +56,16 @@ namespace WizzRSS.Tests
                 Ui.Store("<folder name=\"News\">" + Ui.Feed("World", "http://news.example.org/x") + "</folder>");
                 WizzRSS w = Ui.Open();
                 w.FeedTree.SelectedNode = Ui.Node(w, "Wizz RSS\\News\\World");
+                string noProtocol = null;
                 Ui.Answer(() => Ui.Click(w, "Properties"), f =>
                 {
                     Ui.Get<TextBox>(f, "NameText").Text = "Earth";
+                    Ui.Get<TextBox>(f, "UrlText").Text = "rivers";
+                    noProtocol = Ui.Reply(() => Ui.Press(f, "OK")) + f.Visible + ((IFeed)WizzRSS.feedsManager.GetFeed("Wizz RSS\\News\\World")).Url;
                     Ui.Get<TextBox>(f, "UrlText").Text = "http://news.example.org/world.rss";
                     Ui.Press(f, "OK");
                 });
+                Assert.Equal("Invalid URL|The feed URL must include the protocol. e.g. http://.Truehttp://news.example.org/x", noProtocol);
                 Ui.Node(w, "Wizz RSS\\News\\Earth");
                 Assert.Equal("http://news.example.org/world.rss", ((IFeed)WizzRSS.feedsManager.GetFeed("Wizz RSS\\News\\Earth")).Url);
 

@@ -55,7 +55,7 @@ namespace WizzRSS.Tests
         {
             Ui.Run(() =>
             {
-                Ui.Store("<folder name=\"News\">" + Ui.Feed("World", "http://news.example.org/x") + Ui.Feed("Sport", "http://news.example.org/y") + "</folder>");
+                Ui.Store("<folder name=\"News\">" + Ui.Feed("World", "http://news.example.org/x") + Ui.Feed("Nuts &amp; Seeds", "http://news.example.org/y") + "</folder>");
                 WizzRSS w = Ui.Open();
                 TreeNode news = Ui.Node(w, "Wizz RSS\\News");
                 w.FeedTree.SelectedNode = news;
@@ -67,6 +67,7 @@ namespace WizzRSS.Tests
                 WizzRSS.settings.readAllFeeds = true;
                 Ui.Call(w, "FeedTree_NodeMouseClick", w.FeedTree, click);
                 Assert.Equal(3, Ui.Get<TabControl>(w, "tabControl1").TabPages.Count);
+                Assert.Equal("Nuts && Seeds", Ui.Get<TabControl>(w, "tabControl1").TabPages[1].Title);
             });
         }
 

@@ -51,12 +51,13 @@ namespace WizzRSS.Tests
                 Ui.Call(w, "FeedTree_NodeMouseClick", w.FeedTree, new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, 0, 0));
                 Assert.True(WizzRSS.openFeeds.ContainsKey("http://news.example.org/x"));
                 Button close = tabs.Controls.OfType<Button>().Single();
-                close.PerformClick();
-                Assert.Empty(WizzRSS.openFeeds);
-                Assert.Equal("Blog", tabs.SelectedTab.Title);
+                tabs.SelectedIndex = 1;
                 close.PerformClick();
                 Assert.True(browser.IsDisposed);
-                Assert.Equal("Wizz RSS Home", tabs.TabPages[0].Title);
+                Assert.Equal("World True", tabs.SelectedTab.Title + " " + tabs.SelectedTab.Visible);
+                close.PerformClick();
+                Assert.Empty(WizzRSS.openFeeds);
+                Assert.Equal("Wizz RSS Home True", tabs.SelectedTab.Title + " " + tabs.SelectedTab.Visible);
                 close.PerformClick();
                 Assert.Equal(1, tabs.TabPages.Count);
             });

@@ -86,6 +86,7 @@ namespace WizzRSS.Tests
                 Ui.Call(w, "FeedTree_NodeMouseClick", w.FeedTree, new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 1, 0, 0));
                 string key = FaviconGetter.CalculateMD5Hash("http://news.example.org/favicon.ico");
                 Ui.WaitFor(() => node.ImageKey == key);
+                Assert.True(Ui.Get<Crownwood.Magic.Controls.TabControl>(w, "tabControl1").SelectedTab.ImageIndex >= 0);
                 Assert.True(File.Exists(Path.Combine("favicons", key + ".ico")));
                 Ui.Close(w);
 
