@@ -37,30 +37,13 @@ namespace WizzRSS
             InitializeComponent();
 
             int country = WizzRSS.settings.country;
-            int city = WizzRSS.settings.city;
-            int language = WizzRSS.settings.language;
-
-            if (country < 0 || country >= countries.Length)
-            {
-                country = 0;
-            }
-
-            if (city < 0 || city >= cities[country].Length)
-            {
-                city = 0;
-            }
-
-            if (language < 0 || language >= languages.Length)
-            {
-                language = 0;
-            }
 
             CountryBox.Items.AddRange(countries);
             CountryBox.SelectedIndex = country;
             CityBox.Items.AddRange(cities[country]);
-            CityBox.SelectedIndex = city;
+            CityBox.SelectedIndex = WizzRSS.settings.city;
             LanguageBox.Items.AddRange(languages);
-            LanguageBox.SelectedIndex = language;
+            LanguageBox.SelectedIndex = WizzRSS.settings.language;
 
             // Attached only now, so that filling the lists does not overwrite the saved choices.
             this.CountryBox.SelectedIndexChanged += new EventHandler(this.CountryBox_SelectedIndexChanged);

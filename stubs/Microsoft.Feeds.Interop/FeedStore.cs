@@ -60,7 +60,6 @@ namespace Microsoft.Feeds.Interop
         object RootFolder { get; }
         object GetFolder(string path);
         object GetFeed(string path);
-        bool ExistsFolder(string path);
         bool IsSubscribed(string url);
     }
 
@@ -121,7 +120,6 @@ namespace Microsoft.Feeds.Interop
     {
         string Url { get; }
         int Length { get; }
-        string Type { get; }
     }
 
     /// <summary>
@@ -141,11 +139,6 @@ namespace Microsoft.Feeds.Interop
         public object GetFeed(string path)
         {
             return store.Find(path, false) ?? throw new ArgumentException("No feed at " + path);
-        }
-
-        public bool ExistsFolder(string path)
-        {
-            return store.Find(path, true) != null;
         }
 
         public bool IsSubscribed(string url)
@@ -544,7 +537,7 @@ namespace Microsoft.Feeds.Interop
             SyndicationLink enc = si.Links.FirstOrDefault(l => l.RelationshipType == "enclosure");
             if (enc != null)
             {
-                enclosure = new FeedEnclosure { url = enc.Uri.ToString(), length = (int)enc.Length, type = enc.MediaType };
+                enclosure = new FeedEnclosure { url = enc.Uri.ToString(), length = (int)enc.Length };
             }
         }
 
@@ -561,7 +554,7 @@ namespace Microsoft.Feeds.Interop
             XElement enc = e.Element("enclosure");
             if (enc != null)
             {
-                enclosure = new FeedEnclosure { url = (string)enc.Attribute("url"), length = (int)enc.Attribute("length"), type = (string)enc.Attribute("type") };
+                enclosure = new FeedEnclosure { url = (string)enc.Attribute("url"), length = (int)enc.Attribute("length") };
             }
         }
 
@@ -603,18 +596,17 @@ namespace Microsoft.Feeds.Interop
             return new XElement("item", Store.Attr("id", id), Store.Attr("title", title), Store.Attr("link", link),
                 Store.Attr("description", description), Store.Attr("author", author), new XAttribute("pubDate", pubDate),
                 new XAttribute("read", isRead), enclosure == null ? null : new XElement("enclosure",
-                    Store.Attr("url", enclosure.url), new XAttribute("length", enclosure.length), Store.Attr("type", enclosure.type)));
+                    Store.Attr("url", enclosure.url), new XAttribute("length", enclosure.length)));
         }
     }
 
     public class FeedEnclosure : IFeedEnclosure
     {
-        internal string url, type;
+        internal string url;
         internal int length;
 
         public string Url { get { return url; } }
         public int Length { get { return length; } }
-        public string Type { get { return type; } }
     }
 
     class FeedsEnum : IFeedsEnum

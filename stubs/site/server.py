@@ -28,16 +28,12 @@ def content_type(path):
 class Handler(BaseHTTPRequestHandler):
     def resolve(self):
         url = urlsplit(self.path)
-        host = url.netloc or self.headers.get("Host", "")
-        host = host.rsplit("@", 1)[-1].split(":", 1)[0].lower()
-        path = unquote(url.path if url.netloc else self.path.split("?", 1)[0])
+        host = (url.netloc or self.headers.get("Host", "")).split(":", 1)[0].lower()
+        path = unquote(url.path)
         if not path or path.endswith("/"):
             path += "index.html"
-        parts = [p for p in path.split("/") if p]
-        if not host or host in (".", "..") or "/" in host or ".." in parts:
-            return None
-        full = os.path.realpath(os.path.join(ROOT, host, *parts))
-        return full if full.startswith(ROOT + os.sep) and os.path.isfile(full) else None
+        full = os.path.join(ROOT, host, *[p for p in path.split("/") if p])
+        return full if os.path.isfile(full) else None
 
     def answer(self, body):
         file = self.resolve()

@@ -22,7 +22,7 @@ namespace WizzRSS.Tests
                 Ui.WaitFor(() => w.FeedTree.Nodes[0].Text == "Wizz RSS (9)");
                 Assert.Equal("World News (3)", world.Text);
                 Assert.True(world.NodeFont.Bold);
-                Assert.True(new FeedsManagerClass().ExistsFolder("Wizz RSS\\Technology"));
+                Assert.NotNull(new FeedsManagerClass().GetFolder("Wizz RSS\\Technology"));
             });
         }
 
@@ -69,7 +69,7 @@ namespace WizzRSS.Tests
                 WizzRSS w = Ui.Open();
                 ((IFeedFolder)WizzRSS.feedsManager.GetFolder("Wizz RSS")).Delete();
                 Ui.WaitFor(() => w.FeedTree.Nodes[0].Nodes.Count == 0);
-                Assert.True(WizzRSS.feedsManager.ExistsFolder("Wizz RSS"));
+                Assert.NotNull(WizzRSS.feedsManager.GetFolder("Wizz RSS"));
                 ((IFeedFolder)WizzRSS.feedsManager.GetFolder("Wizz RSS")).CreateSubfolder("New");
                 Ui.Node(w, "Wizz RSS\\New");
             });

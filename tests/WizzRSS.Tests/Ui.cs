@@ -16,7 +16,7 @@ using Xunit;
 namespace WizzRSS.Tests
 {
     /// <summary>
-    /// Runs each test on a UI thread of its own in a fresh current folder, with the site stand-in
+    /// Runs each test on the one UI thread in a fresh current folder, with the site stand-in
     /// as the web proxy, and drives the program's windows and dialogs.
     /// </summary>
     static class Ui
