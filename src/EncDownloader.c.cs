@@ -75,7 +75,8 @@ namespace WizzRSS
 
             WebRequest req = WebRequest.Create(e.Argument.ToString());
 
-            string fileName = e.Argument.ToString();
+            // A query or fragment is no part of the file name.
+            string fileName = e.Argument.ToString().Split('?', '#')[0];
 
             fileName = fileName.Substring(fileName.LastIndexOf("/") + 1);
 
@@ -102,10 +103,10 @@ namespace WizzRSS
                 if (!IsInsideFolder(outputPath, filePath))
                     return;
 
-                WebResponse resp = req.GetResponse();
-                Stream stream = resp.GetResponseStream();
+                using WebResponse resp = req.GetResponse();
+                using Stream stream = resp.GetResponseStream();
 
-                FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
+                using FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
                 byte[] read = new byte[1024];
 
                 while (true)

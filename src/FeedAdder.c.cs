@@ -34,30 +34,31 @@ namespace WizzRSS
 
         private void GetFeed(object sender, DoWorkEventArgs e)
         {
-            WebRequest request = WebRequest.Create(e.Argument.ToString());
-
-            IWebProxy iwp = WebRequest.GetSystemWebProxy();
-
-            if (!(iwp == null))
-            {
-                iwp.Credentials = CredentialCache.DefaultCredentials;
-                request.Proxy = iwp; 
-            }
-
-            request.Timeout = 15000;
-
             try
             {
-                WebResponse response = request.GetResponse();
-                Stream stream = response.GetResponseStream();
+                WebRequest request = WebRequest.Create(e.Argument.ToString());
+
+                IWebProxy iwp = WebRequest.GetSystemWebProxy();
+
+                if (!(iwp == null))
+                {
+                    iwp.Credentials = CredentialCache.DefaultCredentials;
+                    request.Proxy = iwp; 
+                }
+
+                request.Timeout = 15000;
+
+                using WebResponse response = request.GetResponse();
+                using Stream stream = response.GetResponseStream();
 
                 byte[] read = new byte[1024];
 
-                // Only the first read, of up to 1024 bytes decoded as ASCII, is inspected. The
-                // title must appear within it.
+                // Only the first read, of up to 1024 bytes decoded as UTF-8, is inspected. The
+                // title must appear within it. A byte-order mark or white space before the
+                // declaration is skipped.
                 int bytesRead = stream.Read(read, 0, read.Length);
 
-                string titleData = Encoding.ASCII.GetString(read, 0, bytesRead);
+                string titleData = Encoding.UTF8.GetString(read, 0, bytesRead).TrimStart('\uFEFF', ' ', '\t', '\r', '\n');
 
                 if (!titleData.StartsWith("<?xml"))
                 {

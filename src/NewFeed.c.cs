@@ -81,9 +81,9 @@ namespace WizzRSS
             }
             else
             {
-                // The lowercased URL is the form checked for an existing subscription and the form
+                // The URL as typed is the form checked for an existing subscription and the form
                 // stored.
-                string URL = FeedURL.Text.ToLower();
+                string URL = FeedURL.Text;
 
                 if (WizzRSS.feedsManager.IsSubscribed(URL))
                 {

@@ -168,8 +168,8 @@ namespace WizzRSS
 
             try
             {
-                WebResponse resp = req.GetResponse();
-                Stream stream = resp.GetResponseStream();
+                using WebResponse resp = req.GetResponse();
+                using Stream stream = resp.GetResponseStream();
 
                 XmlDocument opmlDoc = new XmlDocument();
                 // Stops the loader from fetching external DTDs or entities.
@@ -346,7 +346,7 @@ namespace WizzRSS
                 folder = (IFeedFolder)parentFolder.GetSubfolder(outline.GetAttribute("text"));
             }
 
-            foreach (XmlElement child in outline.ChildNodes)
+            foreach (XmlElement child in outline.SelectNodes("./outline"))
             {
                 if (child.ChildNodes.Count == 0)
                 {
@@ -357,8 +357,8 @@ namespace WizzRSS
                         string url = child.GetAttribute("xmlUrl");
 
                         // Unlike the top level, no numeric suffix is added here. A feed whose
-                        // title matches an existing subfolder is not created.
-                        if (!folder.ExistsSubfolder(title))
+                        // title matches an existing subfolder or feed is not created.
+                        if (!folder.ExistsSubfolder(title) && !folder.ExistsFeed(title))
                         {
                             if (!WizzRSS.feedsManager.IsSubscribed(url))
                             {

@@ -274,7 +274,7 @@ namespace WizzRSS
             {
                 foreach (TreeNode n in nodes)
                 {
-                    // With several matches, only non-folder nodes are compared by full path. A
+                    // With several matches, feed and folder nodes are compared by full path. A
                     // single match is returned without a path check.
                     if (n.ImageIndex != 0)
                     {
@@ -286,6 +286,11 @@ namespace WizzRSS
                             retnode = n;
                             break;
                         }
+                    }
+                    else if (((IFeedFolder)n.Tag).Path == nodepath)
+                    {
+                        retnode = n;
+                        break;
                     }
                 }
             }

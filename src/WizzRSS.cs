@@ -670,12 +670,12 @@ namespace WizzRSS
                 p.Credentials = System.Net.CredentialCache.DefaultCredentials;
                 r.Proxy = p;
             }
-            // A 15000 ms (15 second) timeout; a failure here throws inside the worker and ends the
-            // import.
+            // A 15000 ms (15 second) timeout; a failure here throws inside the worker, ends the
+            // import, and ImportDone reports it.
             r.Timeout = 15000;
-            System.Net.WebResponse s = r.GetResponse();
+            using System.Net.WebResponse s = r.GetResponse();
             Stream receiveStream = s.GetResponseStream();
-            StreamReader sr = new StreamReader(receiveStream);
+            using StreamReader sr = new StreamReader(receiveStream);
 
             // Read the content into a list of folders
             string c;
@@ -715,6 +715,11 @@ namespace WizzRSS
         private void ImportDone(object sender, RunWorkerCompletedEventArgs e)
         {
             BusyButton.Enabled = false;
+
+            if (e.Error != null)
+            {
+                MessageBox.Show("An error occurred importing the public feed list", "Import Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         /// <summary>
@@ -1294,8 +1299,6 @@ namespace WizzRSS
             {
                 if (e.Data.GetDataPresent("UniformResourceLocator"))
                 {
-                    BusyButton.Enabled = true;
-
                     // A URL has been dropped
                     string feedURL = (string)e.Data.GetData(typeof(System.String));
 
@@ -1305,6 +1308,8 @@ namespace WizzRSS
                     }
                     else
                     {
+                        BusyButton.Enabled = true;
+
                         FeedAdder f = new FeedAdder();
                         f.AddFeed(feedURL, (IFeedFolder)tn.Tag, BusyButton);
                     }

@@ -66,8 +66,8 @@ namespace WizzRSS.Tests
                 Assert.Contains("must include the protocol", Dialog(w, "AddFeed", fill("news.example.org/sports.rss", "Sport")));
                 Assert.Contains("Please supply a name", Dialog(w, "AddFeed", fill("http://news.example.org/sports.rss", "")));
                 Assert.Contains("already subscribed", Dialog(w, "AddFeed", fill("http://news.example.org/world.rss", "Sport")));
-                Assert.Null(Dialog(w, "AddFeed", fill("http://news.example.org/Sports.rss", "World")));
-                Assert.Equal("http://news.example.org/sports.rss", Feed("Wizz RSS\\World1").Url);
+                Assert.Null(Dialog(w, "AddFeed", fill("http://news.example.org/sports.rss?Edition=UK", "World")));
+                Assert.Equal("http://news.example.org/sports.rss?Edition=UK", Feed("Wizz RSS\\World1").Url);
                 Ui.WaitFor(() => Ui.Node(w, "Wizz RSS\\World1").Text == "World1 (2)");
             });
         }
@@ -95,6 +95,7 @@ namespace WizzRSS.Tests
                 Assert.Contains("valid XML", add("http://news.example.org/page.html"));
                 Assert.Contains("doesn't contain a title", add("http://news.example.org/notitle.xml"));
                 Assert.Contains("error occurred while trying to read", add("http://news.example.org/missing.rss"));
+                Assert.Contains("error occurred while trying to read", add("http//news.example.org/world.rss"));
                 Assert.Equal(1, ((IFeedsEnum)((IFeedFolder)WizzRSS.feedsManager.GetFolder("Wizz RSS")).Feeds).Count);
             });
         }

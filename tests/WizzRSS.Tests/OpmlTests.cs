@@ -12,7 +12,8 @@ namespace WizzRSS.Tests
     public class OpmlTests
     {
         const string Picks = "<opml version=\"1.0\"><head><title>My.Picks</title></head><body>"
-            + "<outline text=\"Reading\"><outline text=\"Tech\"><outline text=\"Gadgets\" type=\"rss\" xmlUrl=\"http://tech.example.net/gadgets.rss\"/></outline></outline>"
+            + "<outline text=\"Reading\"><!-- mine --><outline text=\"Tech\"><outline text=\"Gadgets\" type=\"rss\" xmlUrl=\"http://tech.example.net/gadgets.rss\"/>"
+            + "<outline text=\"Gadgets\" type=\"rss\" xmlUrl=\"http://tech.example.net/atom.xml\"/></outline></outline>"
             + "<outline text=\"World\" type=\"rss\" xmlUrl=\"http://news.example.org/world.rss\"/><outline text=\"Empty\"/></body></opml>";
 
         [Fact]

@@ -31,7 +31,7 @@ namespace WizzRSS.Tests
         {
             Ui.Run(() =>
             {
-                Ui.Store("<folder name=\"News\">" + Ui.Feed("World", "http://news.example.org/x", 3, 1) + "</folder>");
+                Ui.Store("<folder name=\"News\"><folder name=\"Sport\"/>" + Ui.Feed("World", "http://news.example.org/x", 3, 1) + "</folder>");
                 WizzRSS w = Ui.Open();
                 Assert.Equal("Wizz RSS (2)", w.FeedTree.Nodes[0].Text);
                 Assert.Equal("World (2)", Ui.Node(w, "Wizz RSS\\News\\World").Text);
@@ -44,7 +44,7 @@ namespace WizzRSS.Tests
                 Ui.Node(w, "Wizz RSS\\News\\Earth");
                 feed.Move("Wizz RSS\\Sport");
                 Assert.Equal("Earth (2)", Ui.Node(w, "Wizz RSS\\Sport\\Earth").Text);
-                Ui.WaitFor(() => Ui.Node(w, "Wizz RSS\\News").Nodes.Count == 0);
+                Ui.WaitFor(() => Ui.Node(w, "Wizz RSS\\News").Nodes.Count == 1);
                 Assert.Equal("Sport (2)", Ui.Node(w, "Wizz RSS\\Sport").Text);
 
                 ((IFeedsEnum)feed.Items).Cast<IFeedItem>().Last().IsRead = true;
