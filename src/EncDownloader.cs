@@ -85,7 +85,7 @@ namespace WizzRSS
 
             IWebProxy iwp = WebRequest.GetSystemWebProxy();
 
-            if (!(iwp == null))
+            if (iwp != null)
             {
                 iwp.Credentials = CredentialCache.DefaultCredentials;
                 req.Proxy = iwp;
@@ -107,14 +107,14 @@ namespace WizzRSS
                 using Stream stream = resp.GetResponseStream();
 
                 using FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
-                byte[] read = new byte[1024];
+                byte[] buffer = new byte[1024];
 
                 while (true)
                 {
                     // The loop and downloadNext both test cancelFlag, and that is what ends a
                     // download. CancelAsync only sets CancellationPending, which this method never
                     // reads.
-                    int bytesRead = stream.Read(read, 0, read.Length);
+                    int bytesRead = stream.Read(buffer, 0, buffer.Length);
 
                     if (bytesRead <= 0 || cancelFlag)
                         break;
@@ -124,7 +124,7 @@ namespace WizzRSS
                     // The "percentage" slot carries the running byte total, not a percent.
                     worker.ReportProgress(totalBytesRead, fileName);
 
-                    fs.Write(read, 0, bytesRead);
+                    fs.Write(buffer, 0, bytesRead);
                 }
 
                 fs.Flush();

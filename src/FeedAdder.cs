@@ -40,7 +40,7 @@ namespace WizzRSS
 
                 IWebProxy iwp = WebRequest.GetSystemWebProxy();
 
-                if (!(iwp == null))
+                if (iwp != null)
                 {
                     iwp.Credentials = CredentialCache.DefaultCredentials;
                     request.Proxy = iwp; 
@@ -51,14 +51,14 @@ namespace WizzRSS
                 using WebResponse response = request.GetResponse();
                 using Stream stream = response.GetResponseStream();
 
-                byte[] read = new byte[1024];
+                byte[] buffer = new byte[1024];
 
                 // Only the first read, of up to 1024 bytes decoded as UTF-8, is inspected. The
                 // title must appear within it. A byte-order mark or white space before the
                 // declaration is skipped.
-                int bytesRead = stream.Read(read, 0, read.Length);
+                int bytesRead = stream.Read(buffer, 0, buffer.Length);
 
-                string titleData = Encoding.UTF8.GetString(read, 0, bytesRead).TrimStart('\uFEFF', ' ', '\t', '\r', '\n');
+                string titleData = Encoding.UTF8.GetString(buffer, 0, bytesRead).TrimStart('\uFEFF', ' ', '\t', '\r', '\n');
 
                 if (!titleData.StartsWith("<?xml"))
                 {
@@ -67,23 +67,23 @@ namespace WizzRSS
                 }
                 else
                 {
-                    int itemIndex = titleData.IndexOf("<title");
+                    int tagIndex = titleData.IndexOf("<title");
 
-                    if (itemIndex != -1)
+                    if (tagIndex != -1)
                     {
                         // 6 is the length of "<title", so attributes are skipped up to the closing
                         // ">". For example, `<title type="text">News</title>` yields "News".
-                        titleData = titleData.Substring(itemIndex + 6);
+                        titleData = titleData.Substring(tagIndex + 6);
 
-                        itemIndex = titleData.IndexOf(">");
+                        tagIndex = titleData.IndexOf(">");
 
-                        titleData = titleData.Substring(itemIndex + 1);
+                        titleData = titleData.Substring(tagIndex + 1);
 
-                        itemIndex = titleData.IndexOf("</title>");
+                        tagIndex = titleData.IndexOf("</title>");
 
                         // If "</title>" lies beyond the buffer, IndexOf gives -1, Substring
                         // throws, and Result stays null.
-                        titleData = titleData.Substring(0, itemIndex);
+                        titleData = titleData.Substring(0, tagIndex);
 
                         e.Result = titleData;
                     }

@@ -131,7 +131,7 @@ namespace WizzRSS
                 {
                     // Throws for relative or malformed text. The busy button is enabled only after
                     // this parse succeeds.
-                    Uri temp = new Uri(url.UrlText.Text);
+                    Uri opmlUri = new Uri(url.UrlText.Text);
 
                     callBack.BusyButton.Enabled = true;
 
@@ -139,7 +139,7 @@ namespace WizzRSS
                     bw.DoWork += new DoWorkEventHandler(DownloadOPML);
                     bw.RunWorkerCompleted += new RunWorkerCompletedEventHandler(OPMLDownloaded);
 
-                    bw.RunWorkerAsync(temp);
+                    bw.RunWorkerAsync(opmlUri);
                 }
                 catch (Exception)
                 {
@@ -158,7 +158,7 @@ namespace WizzRSS
 
             IWebProxy iwp = WebRequest.GetSystemWebProxy();
 
-            if (!(iwp == null))
+            if (iwp != null)
             {
                 iwp.Credentials = CredentialCache.DefaultCredentials;
                 req.Proxy = iwp;

@@ -90,8 +90,8 @@ namespace WizzRSS
 
                     IFeed feed = (IFeed)WizzRSS.feedsManager.GetFeed(path);
                     Uri u = new Uri(feed.Url);
-                    String domain = u.Scheme + "://" + u.Host + "/favicon.ico";
-                    String md5Hash = FaviconGetter.CalculateMD5Hash(domain);
+                    String faviconURL = u.Scheme + "://" + u.Host + "/favicon.ico";
+                    String md5Hash = FaviconGetter.CalculateMD5Hash(faviconURL);
 
                     if (FaviconGetter.TreeImageList.Images.Keys.Contains(md5Hash))
                     {
@@ -200,8 +200,8 @@ namespace WizzRSS
                 {
                     IFeed feed = (IFeed)WizzRSS.feedsManager.GetFeed(path);
                     Uri u = new Uri(feed.Url);
-                    String domain = u.Scheme + "://" + u.Host + "/favicon.ico";
-                    String md5Hash = FaviconGetter.CalculateMD5Hash(domain);
+                    String faviconURL = u.Scheme + "://" + u.Host + "/favicon.ico";
+                    String md5Hash = FaviconGetter.CalculateMD5Hash(faviconURL);
 
                     if (FaviconGetter.TreeImageList.Images.Keys.Contains(md5Hash))
                     {
@@ -229,10 +229,10 @@ namespace WizzRSS
             {
                 foreach (IFeedFolder f in (IFeedsEnum)folder.Subfolders)
                 {
-                    TreeNode tmp = addChildren(f);
-                    tmp.Tag = f;
-                    callBack.setFolderText(tmp);
-                    folderNode.Nodes.Add(tmp);
+                    TreeNode subNode = addChildren(f);
+                    subNode.Tag = f;
+                    callBack.setFolderText(subNode);
+                    folderNode.Nodes.Add(subNode);
                 }
             }
 
@@ -241,8 +241,8 @@ namespace WizzRSS
                 foreach (IFeed f in (IFeedsEnum)folder.Feeds)
                 {
                     Uri u = new Uri(f.Url);
-                    String domain = u.Scheme + "://" + u.Host + "/favicon.ico";
-                    String md5Hash = FaviconGetter.CalculateMD5Hash(domain);
+                    String faviconURL = u.Scheme + "://" + u.Host + "/favicon.ico";
+                    String md5Hash = FaviconGetter.CalculateMD5Hash(faviconURL);
 
                     TreeNode newNode;
                     if (FaviconGetter.TreeImageList.Images.Keys.Contains(md5Hash))

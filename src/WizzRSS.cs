@@ -530,8 +530,7 @@ namespace WizzRSS
         /// </summary>
         internal string getNodePath(TreeNode node)
         {
-            string ret = "";
-            ret = node.Name;
+            string ret = node.Name;
 
             while (node.Parent != null)
             {
@@ -634,7 +633,7 @@ namespace WizzRSS
 
                 DialogResult result = MessageBox.Show("Would you like to import some sample feeds?", "Wizz RSS News Reader", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
-                if (result.ToString().Equals("Yes"))
+                if (result == DialogResult.Yes)
                 {
                     ImportFeeds();
                 }
@@ -1072,7 +1071,7 @@ namespace WizzRSS
 
             DialogResult result = MessageBox.Show("Are you sure you want to delete this " + itemType + "?", "Delete", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
 
-            if (result.ToString().Equals("Yes"))
+            if (result == DialogResult.Yes)
             {
                 if (itemType.Equals("folder"))
                 {
@@ -1324,12 +1323,12 @@ namespace WizzRSS
                     if (dragNode.ImageIndex == 0)
                     {
                         IFeedFolder source = (IFeedFolder)dragNode.Tag;
-                        source.Move(target.Path.ToString());
+                        source.Move(target.Path);
                     }
                     else
                     {
                         IFeed source = (IFeed)dragNode.Tag;
-                        source.Move(target.Path.ToString());
+                        source.Move(target.Path);
                     }
                 }
                 else
@@ -1382,17 +1381,17 @@ namespace WizzRSS
         /// </summary>
         private void FeedSearchButton_Click(object sender, EventArgs e)
         {
-            TabPage selectedPageIndex = tabControl1.TabPages[tabControl1.SelectedIndex];
+            TabPage selectedPage = tabControl1.TabPages[tabControl1.SelectedIndex];
             HtmlDocument htmlDocument = null;
 
-            if (selectedPageIndex.Controls[0].GetType() == typeof(BrowserControl))
+            if (selectedPage.Controls[0].GetType() == typeof(BrowserControl))
             {
-                BrowserControl browserControl = (BrowserControl)selectedPageIndex.Controls[0];
+                BrowserControl browserControl = (BrowserControl)selectedPage.Controls[0];
                 htmlDocument = browserControl.GetDoc();
             }
             else
             {
-                FeedControl feedcontrol = (FeedControl)selectedPageIndex.Controls[0];
+                FeedControl feedcontrol = (FeedControl)selectedPage.Controls[0];
                 htmlDocument = feedcontrol.GetDoc();
             }
 

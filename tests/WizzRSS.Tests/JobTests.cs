@@ -6,7 +6,7 @@ using Xunit;
 namespace WizzRSS.Tests
 {
     /// <summary>
-    /// The jobs whose code the first commit holds, run through the main window's menus and tree.
+    /// The main window's jobs, run through its menus and tree.
     /// </summary>
     public class JobTests
     {
