@@ -274,20 +274,10 @@ namespace WizzRSS
             {
                 foreach (TreeNode n in nodes)
                 {
-                    // With several matches, feed and folder nodes are compared by full path. A
-                    // single match is returned without a path check.
-                    if (n.ImageIndex != 0)
-                    {
-                        //only looking through feed nodes (TreeNode.ImageIndex != 0)
-                        IFeed f = (IFeed)n.Tag;
-                        //match the path exactly
-                        if (f.Path == nodepath)
-                        {
-                            retnode = n;
-                            break;
-                        }
-                    }
-                    else if (((IFeedFolder)n.Tag).Path == nodepath)
+                    // With several matches, the path rebuilt from the node names decides, since a
+                    // moved item's object already tells its new path. A single match is returned
+                    // without a path check.
+                    if (callBack.getNodePath(n) == nodepath)
                     {
                         retnode = n;
                         break;

@@ -31,7 +31,7 @@ namespace WizzRSS.Tests
         {
             Ui.Run(() =>
             {
-                Ui.Store("<folder name=\"News\"><folder name=\"Sport\"/>" + Ui.Feed("World", "http://news.example.org/x", 3, 1) + "</folder>");
+                Ui.Store("<folder name=\"News\"><folder name=\"Sport\">" + Ui.Feed("Earth", "http://news.example.org/y") + "</folder>" + Ui.Feed("World", "http://news.example.org/x", 3, 1) + "</folder>");
                 WizzRSS w = Ui.Open();
                 Assert.Equal("Wizz RSS (2)", w.FeedTree.Nodes[0].Text);
                 Assert.Equal("World (2)", Ui.Node(w, "Wizz RSS\\News\\World").Text);
