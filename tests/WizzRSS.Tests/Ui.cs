@@ -35,6 +35,9 @@ namespace WizzRSS.Tests
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
             // Every host is reached through the one proxy here, so it gets the connections of many.
             System.Net.ServicePointManager.DefaultConnectionLimit = 32;
+            // The program's workers wait in GetResponse, whose own steps need pool threads too;
+            // Mono adds threads slowly, so a small machine could stall past the request timeout.
+            ThreadPool.SetMinThreads(32, 32);
             for (int i = 0; i < 100; i++)
             {
                 try
