@@ -126,6 +126,7 @@ namespace Crownwood.Magic.Controls
             {
                 bool select = page.Selected;
                 tabs.TabPages.Add(page);
+                // An icon set before the page was added reaches the header only now.
                 page.Icon = page.Icon;
                 if (select)
                 {
